@@ -318,6 +318,14 @@ public static class Scenes
         Obj("LoadScene", null).AddComponent<LoadScene>();
         clickSound = b => b.onClick.AddPersistentListener(gm, m => m.AudioClick());
         gc.speedMove = 0.2f;
+        // Unity fills the serialized lists with empty ones when it loads the scene.
+        gm.character = new List<GameObject>();
+        gm.box = new List<GameObject>();
+        gm.wall = new List<GameObject>();
+        gm.point = new List<GameObject>();
+        gm.inviWall = new List<GameObject>();
+        gm.caro = new List<GameObject>();
+        gm.caro0 = new List<GameObject>();
 
         Transform canvas = T("Canvas", null);
         gm.gamePlay = canvas.gameObject;
