@@ -110,7 +110,7 @@ public static class Player
         Console.WriteLine("images: " + string.Join(" ", Scenes.watched.Where(i => i.gameObject.activeInHierarchy)
             .Select(i => i.gameObject.name + "=" + (i.transform.localScale.x < 0.5f ? "-" : i.sprite.name))));
         Console.WriteLine("buttons: " + string.Join(" ", order.Select(g => g.GetComponent<Button>())
-            .Where(b => b != null && b.gameObject.name != "Stage" && tappable(b)).Select(b => b.gameObject.name).Distinct()));
+            .Where(b => b != null && b.gameObject.name != "Stage" && !b.gameObject.name.EndsWith(")") && tappable(b)).Select(b => b.gameObject.name).Distinct()));
         if (scene == 1)
         {
             Transform stages = PlayGame.Instance.stageTrans;

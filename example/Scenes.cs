@@ -244,7 +244,7 @@ public static class Scenes
         pg.textCointOutShop = Txt("CoinOutShop", select);
         Btn("Home", select, pg, p => p.Home());
         Btn("Settings", select, pg, p => p.SettingGame());
-        Btn("Shop", select, pg, p => p.InShop());
+        Btn("MenuShop", select, pg, p => p.InShop());
         pg.stageTrans = T("Stages", select);
 
         pg.titleGame = Obj("Title", canvas);
