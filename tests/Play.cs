@@ -12,9 +12,11 @@ public abstract class Play : IDisposable
     readonly TextWriter console = Console.Out;
     readonly StringWriter output = new StringWriter();
 
+    readonly string dir = Directory.CreateTempSubdirectory().FullName;
+
     protected Play()
     {
-        Directory.SetCurrentDirectory(Directory.CreateTempSubdirectory().FullName);
+        Directory.SetCurrentDirectory(dir);
         Console.SetOut(output);
         Player.Start();
     }
@@ -23,6 +25,8 @@ public abstract class Play : IDisposable
     {
         Console.SetOut(console);
         File.Delete(Custom);
+        Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+        Directory.Delete(dir, true);
     }
 
     // What the game printed while it ran the commands.
