@@ -65,9 +65,8 @@ public static class Player
 
     // A tap reaches a button that is active, interactable, takes raycasts with its image and lies
     // above every open full-screen panel.
-    static Func<Button, bool> Tappable()
+    static Func<Button, bool> Tappable(List<GameObject> order)
     {
-        List<GameObject> order = Engine.Walk().ToList();
         int last = order.FindLastIndex(g => g.GetComponent<Blocker>() != null);
         return b => b.enabled && b.interactable && (b.GetComponent<Image>() == null || b.GetComponent<Image>().raycastTarget) && order.IndexOf(b.gameObject) > last;
     }
@@ -75,7 +74,7 @@ public static class Player
     static void Tap(Button b, bool press, bool release)
     {
         if (b == null) return;
-        bool ok = Tappable()(b);
+        bool ok = Tappable(Engine.Walk().ToList())(b);
         Press p = b.GetComponent<Press>();
         if (press && !ok) { Console.WriteLine(b.gameObject.name + " can't be tapped now"); return; }
         if (press) p?.down();
@@ -103,7 +102,7 @@ public static class Player
     static void Show()
     {
         List<GameObject> order = Engine.Walk().ToList();
-        Func<Button, bool> tappable = Tappable();
+        Func<Button, bool> tappable = Tappable(order);
         Console.WriteLine("scene: " + (scene == 1 ? "menu" : "stage"));
         foreach (GameObject g in order)
             if (g.GetComponent<Text>() is Text t && t.enabled && g.name != "Number") Console.WriteLine(g.name + ": " + t.text);
@@ -130,12 +129,14 @@ public static class Player
         {
             char c = g.name.Replace("(Clone)", "") switch { "wall" => '#', "point" => '.', "box" => '$', "player" => '@', "x" => 'x', "floor0" or "floor1" => ' ', _ => '\0' };
             if (c == '\0') continue;
-            cells.TryGetValue(CellOf(g.transform), out char old);
-            cells[CellOf(g.transform)] = c == ' ' && old != '\0' ? old : old == '.' && c == '$' ? '*' : old == '.' && c == '@' ? '+' : c;
+            (int x, int y) at = CellOf(g.transform);
+            cells.TryGetValue(at, out char old);
+            cells[at] = c == ' ' && old != '\0' ? old : old == '.' && c == '$' ? '*' : old == '.' && c == '@' ? '+' : c;
         }
         List<(int x, int y)> floor = order.Where(g => g.name.StartsWith("floor")).Select(g => CellOf(g.transform)).ToList();
+        int left = floor.Min(f => f.x), width = floor.Max(f => f.x) - left + 1;
         for (int y = floor.Min(f => f.y); y <= floor.Max(f => f.y); y++)
-            Console.WriteLine("| " + new string(Enumerable.Range(floor.Min(f => f.x), floor.Max(f => f.x) - floor.Min(f => f.x) + 1)
+            Console.WriteLine("| " + new string(Enumerable.Range(left, width)
                 .Select(x => cells.TryGetValue((x, y), out char c) ? c : ' ').ToArray()).TrimEnd());
         if (GameManager.Instance.skillImage.gameObject.activeSelf) Console.WriteLine("marked: " + CellOf(GameManager.Instance.skillImage.transform));
         Console.WriteLine("animation: " + GameControl.Instance.character.transform.GetChild(0).GetComponent<SkeletonGraphic>().AnimationState.Name);

@@ -260,17 +260,18 @@ namespace UnityEngine
             foreach (Transform t in g.transform.children.ToList()) Activate(t.gameObject);
         }
 
-        // Active objects in scene order, parents before children.
+        // Active objects in scene order, parents before children. Lazy: a caller that changes the
+        // hierarchy while it walks takes a copy first.
         public static IEnumerable<GameObject> Walk()
         {
-            foreach (GameObject r in roots.ToList())
+            foreach (GameObject r in roots)
                 foreach (GameObject g in Walk(r)) yield return g;
         }
         static IEnumerable<GameObject> Walk(GameObject g)
         {
             if (!g.active) yield break;
             yield return g;
-            foreach (Transform t in g.transform.children.ToList())
+            foreach (Transform t in g.transform.children)
                 foreach (GameObject c in Walk(t.gameObject)) yield return c;
         }
 
