@@ -8,7 +8,7 @@ public class Test : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Invoke("PopUp", 2);
+        Invoke("PopUpSelf", 2);
     }
 
     // Update is called once per frame
@@ -37,11 +37,17 @@ public class Test : MonoBehaviour
     }
 
 
+    // Invoke calls no method with a parameter: the delayed pop-up of Start comes through here.
+    void PopUpSelf()
+    {
+        PopUp(transform);
+    }
+
     public void PopUp(Transform t)
     {
         t.DOScale(new Vector3(0.2f, 0.2f, 0.2f), 0.15f).OnComplete(delegate ()
         {
-            transform.DOScale(Vector3.one, 0.35f).OnComplete(delegate ()
+            t.DOScale(Vector3.one, 0.35f).OnComplete(delegate ()
             {
             });
         });

@@ -340,8 +340,10 @@ public class JobTests : Play
         Assert.NotNull(GameObject.Find("pop(Clone)"));
         pop.transform.localPosition = new Vector3(300, 0, 0);
         test.PopUp(pop.transform);
-        Assert.Contains("error: Trying to Invoke method: Test.PopUp", Run("wait 0.1", "wait 2.1"));
-        Assert.Equal(0.2f, pop.transform.localScale.x, 3);
+        Assert.DoesNotContain("error", Run("wait 0.1", "wait 3"));
+        Assert.Equal(1, pop.transform.localScale.x, 3);
         Assert.Equal(0, pop.transform.localPosition.x, 3);
+        // Start's delayed pop-up animates the component's own transform.
+        Assert.Equal(0, test.transform.localPosition.x, 3);
     }
 }
