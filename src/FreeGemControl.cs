@@ -67,8 +67,8 @@ public class FreeGemControl : MonoBehaviour
 		PopUp.SetActive(false);
 		effectStar.SetActive(false);
 		GoogleMobileAdsDemoScript.Instance.checkReward = false;
-		// GetInt returns 0 when "_gold" is not saved yet, so the first reward starts from zero.
-		PlayerPrefs.SetInt("_gold", PlayerPrefs.GetInt("_gold") + coin);
+		// GetInt returns 0 when the gold key is not saved yet, so the first reward starts from zero.
+		PlayerPrefs.SetInt(GameData.Instance.gold, PlayerPrefs.GetInt(GameData.Instance.gold) + coin);
 		check = true;
 		x3 = true;
 	}
@@ -114,7 +114,7 @@ public class FreeGemControl : MonoBehaviour
 		PopUpX3.SetActive(false);
 		effectStar.SetActive(false);
 		GoogleMobileAdsDemoScript.Instance.checkReward = false;
-		PlayerPrefs.SetInt("_gold", PlayerPrefs.GetInt("_gold") + (coin * 3));
+		PlayerPrefs.SetInt(GameData.Instance.gold, PlayerPrefs.GetInt(GameData.Instance.gold) + (coin * 3));
 		// Both flags are set again so a new free reward can start.
 		check = true;
 		x3 = true;

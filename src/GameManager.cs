@@ -356,7 +356,7 @@ public class GameManager : MonoBehaviour
     public void ShowShopAds()
     {
         GameData.Instance.backAndroid = GameData.BackAndroid.PlayGameShop;
-        textCoinInShop.text = PlayerPrefs.GetInt("_gold") + "";
+        textCoinInShop.text = PlayerPrefs.GetInt(GameData.Instance.gold) + "";
         PopUpPanel(PanelShop);
     }
     public void ButonInShop(bool b)

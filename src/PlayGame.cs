@@ -234,7 +234,7 @@ public class PlayGame : MonoBehaviour
     {
         GameData.Instance.backAndroid = GameData.BackAndroid.TitleShop;
 
-        textCoinInShop.text = PlayerPrefs.GetInt("_gold") + "";
+        textCoinInShop.text = PlayerPrefs.GetInt(GameData.Instance.gold) + "";
         if (EffectSetting.Instance.isOn)
         {
             EffectSetting.Instance.EffectOff();
@@ -497,7 +497,7 @@ public class PlayGame : MonoBehaviour
             EffectSetting.Instance.isOn = false;
         }
         PlayerPrefs.SetInt(GameData.Instance.title, 0);
-        textCointOutShop.text = PlayerPrefs.GetInt("_gold") + "";
+        textCointOutShop.text = PlayerPrefs.GetInt(GameData.Instance.gold) + "";
         titleGame.gameObject.SetActive(false);
 
     }
