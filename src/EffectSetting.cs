@@ -59,7 +59,7 @@ public class EffectSetting : MonoBehaviour
         AnimationBtOn(soudBt);
         AnimationBtOn(musicBt);
 
-        // (0,0,-1,0) is a half turn about z, and (0,0,0,1) turns it back.
+        // (0,0,-1,0) is a half turn about z, and the identity turns it back.
         InBtSetting.DOLocalRotateQuaternion(new Quaternion(0, 0, -1, 0), 0.3f);
     }
     public void EffectOff()
@@ -70,7 +70,7 @@ public class EffectSetting : MonoBehaviour
 
         musicBt.raycastTarget = false;
         soudBt.raycastTarget = false;
-        InBtSetting.DOLocalRotateQuaternion(new Quaternion(0, 0, 0, 1), 0.3f);
+        InBtSetting.DOLocalRotateQuaternion(Quaternion.identity, 0.3f);
 
     }
 

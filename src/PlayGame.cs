@@ -191,7 +191,7 @@ public class PlayGame : MonoBehaviour
             listStageIcon[k].transform.DOLocalMove(a, 0.2f, false).OnComplete(delegate ()
             {
 
-                listStageIcon[k].transform.DOScale(new Vector3(1f, 1f, 1f), 0.1f).OnComplete(delegate ()
+                listStageIcon[k].transform.DOScale(Vector3.one, 0.1f).OnComplete(delegate ()
                 {
 
 
@@ -201,7 +201,7 @@ public class PlayGame : MonoBehaviour
                 {
                     listStageIcon[k].transform.DOShakeRotation(0.2f, 1.5f, 10, 90, true).OnComplete(delegate ()
                     {
-                        listStageIcon[k].transform.localRotation = new Quaternion(0, 0, 0, 1);
+                        listStageIcon[k].transform.localRotation = Quaternion.identity;
                         AimationBox(k);
                        
                     });
