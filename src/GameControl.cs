@@ -608,10 +608,10 @@ public class GameControl : MonoBehaviour
     public void UndoInstage()
     {
         checkUndo = true;
-        Undoo();
+        UndoStep();
     }
 
-    private void Undoo()
+    private void UndoStep()
     {
         if (checkUndo && !isMove && listUndo.Count > 0)
         {
@@ -634,7 +634,7 @@ public class GameControl : MonoBehaviour
                             listUndo.RemoveAt(listUndo.Count - 1);
                             SetAnimation("idle", true);
 
-                            Undoo();
+                            UndoStep();
                         });
                         break;
                     }
@@ -658,7 +658,7 @@ public class GameControl : MonoBehaviour
                             listUndo.RemoveAt(listUndo.Count - 1);
                             SetAnimation("recovery", false);
                             AddAnimation("idle", true, 1.3f);
-                            Undoo();
+                            UndoStep();
                         });
                         break;
                     }
@@ -682,7 +682,7 @@ public class GameControl : MonoBehaviour
                             listUndo.RemoveAt(listUndo.Count - 1);
                             SetAnimation("recovery", false);
                             AddAnimation("idle", true, 1.3f);
-                            Undoo();
+                            UndoStep();
                         });
                         break;
                     }
@@ -699,7 +699,7 @@ public class GameControl : MonoBehaviour
                                 {
                                     isMove = false;
                                     listUndo.RemoveAt(listUndo.Count - 1);
-                                    Undoo();
+                                    UndoStep();
                                 });
                                 break;
                             }
@@ -715,7 +715,7 @@ public class GameControl : MonoBehaviour
                         {
                             isMove = false;
                             listUndo.RemoveAt(listUndo.Count - 1);
-                            Undoo();
+                            UndoStep();
                         });
                         break;
                     }

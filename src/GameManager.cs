@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
     public Text textCoinInShop;
     void Start()
     {
-        Stagedddd();
+        SetUpStage();
         GameControl.Instance.AddListObject();
         PlayerPrefs.SetInt(GameData.Instance.title, 0);
         GameData.Instance.checkGift = false;
@@ -106,18 +106,18 @@ public class GameManager : MonoBehaviour
     public void ExitGame()
     {
         GameData.Instance.bg = true;
-        ExitGamee();
+        LoadStageSelect();
     }
-    void ExitGamee()
+    void LoadStageSelect()
     {
         StartCoroutine(LoadScene.Instance.LoadAsynScene(1));
     }
     public void NextGame()
     {
         GameData.Instance.bg = false;
-        NextGamee();
+        LoadNextStage();
     }
-    void NextGamee()
+    void LoadNextStage()
     {
         GameData.Instance.numberStage += 1;
         StartCoroutine(LoadScene.Instance.LoadAsynScene(2));
@@ -136,7 +136,7 @@ public class GameManager : MonoBehaviour
     {
         Instance = this;
     }
-    public void Stagedddd()
+    public void SetUpStage()
     {
         GameData.Stage stage1 = GameData.Instance.stageOpen;
         GameControl.Instance.sizeCaro = stage1.sizeCaro;
