@@ -851,8 +851,7 @@ public class GameControl : MonoBehaviour
                 if (!check)
                 {
                     listCaro[i].GetComponent<Button>().interactable = false;
-                    GameObject g;
-                    g = Instantiate(GameManager.Instance.xTele, GameManager.Instance.xTeleTrans);
+                    GameObject g = Instantiate(GameManager.Instance.xTele, GameManager.Instance.xTeleTrans);
                     g.transform.localScale = new Vector3(GameData.Instance.stageOpen.scale, GameData.Instance.stageOpen.scale, 1);
                     g.transform.position = listCaro[i].transform.position;
                 }
@@ -1282,8 +1281,7 @@ public class GameControl : MonoBehaviour
 
     private void ControlHint()
     {
-        int a = 0;
-        Control(GameManager.Instance.listHint, a);
+        Control(GameManager.Instance.listHint, 0);
     }
     private void Control(List<List<int>> list, int i)
     {

@@ -157,10 +157,8 @@ public class GameData : MonoBehaviour
     {
         for (int i = 0; i < 1000; i++)
         {
-            string starInStagei = starInStage + i;
-            string bestMoveInStagei = bestMoveInStage + i;
-            PlayerPrefs.SetInt(starInStagei, 1);
-            PlayerPrefs.SetInt(bestMoveInStagei, 0);
+            PlayerPrefs.SetInt(starInStage + i, 1);
+            PlayerPrefs.SetInt(bestMoveInStage + i, 0);
         }
     }
     private void InitFireBaseAnalytic()
